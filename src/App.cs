@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace SELDELIN
+{
+    public class App : Application
+    {
+    }
+}
