@@ -943,7 +943,7 @@ namespace SELDELIN
                 I2CRead(128 + i).CopyTo(tempBuff_2, i);
             }
             //calculating checksum for CMIS rev3.2 which is lower page to Vendor Specific Data Field values  
-            for (int i = 0; i < 93; i++)
+            for (int i = 0; i < 94; i++)
             {
                 tempInt += StringIntoValue(tempBuff_2[i].ToString("X2"));
             }
@@ -965,7 +965,7 @@ namespace SELDELIN
                 I2CRead(128 + i).CopyTo(tempBuff_2, i);
             }
             //calculating checksum for CMIS rev3.2 which is lower page to Vendor Specific Data Field values  
-            for (int i = 0; i < 93; i++)
+            for (int i = 0; i < 94; i++)
             {
                 tempInt += StringIntoValue(tempBuff_2[i].ToString("X2"));
             }
