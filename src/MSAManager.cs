@@ -528,7 +528,8 @@ namespace SELDELIN
             if (textEntry.Length < 1)
                 return false;
 
-            address = Convert.ToInt32(textEntry);
+            if (!int.TryParse(textEntry, out address))
+                return false;
             if (address < 0 || address > 255)
                 return false;
             return true;
@@ -563,7 +564,7 @@ namespace SELDELIN
         {
             for (int i = 0; i < str.Length; i++)
             {
-                if (str[i] < '0' || str[i] > 'f')
+                if (!Uri.IsHexDigit(str[i]))
                     str = str.Replace(str[i], '0');
             }
             return str;
@@ -1167,9 +1168,9 @@ namespace SELDELIN
             if (IsBitSet(statusBufCDB[0], BITS.BIT7))
                 return 2; // Module still busy
             else if (IsBitSet(statusBufCDB[0], BITS.BIT6))
-                return 0; // CDB Success
-            else
                 return 1; // CDB Error
+            else
+                return 0; // CDB Success
         }
     }
 }

@@ -56,9 +56,9 @@ namespace SELDELIN.Tests
             MSAManager msa = Connected(DEVICETYPE.QDD);
             byte[] status = null;
 
-            msa.I2CWrite(37, 0x40);
-            Assert.Equal(0, msa.GetCDBStatus(100, ref status));
             msa.I2CWrite(37, 0x00);
+            Assert.Equal(0, msa.GetCDBStatus(100, ref status));
+            msa.I2CWrite(37, 0x40);
             Assert.Equal(1, msa.GetCDBStatus(100, ref status));
             msa.I2CWrite(37, 0x80);
             Assert.Equal(2, msa.GetCDBStatus(100, ref status));
@@ -115,12 +115,15 @@ namespace SELDELIN.Tests
             Assert.False(msa.VerifyAddress(ref address));
             address = "256";
             Assert.False(msa.VerifyAddress(ref address));
+            address = "1a";
+            Assert.False(msa.VerifyAddress(ref address));
             address = "12";
             Assert.True(msa.VerifyAddress(ref address));
 
             Assert.Equal("005", msa.ReturnStringWithSpecificLength("5", 3));
             Assert.Equal("AB", msa.ReturnStringWithSpecificLength("ABCD", 2));
             Assert.Equal("1F0", msa.HexString("1Fz"));
+            Assert.Equal("A00", msa.HexString("A:G"));
         }
     }
 }
