@@ -247,22 +247,20 @@ namespace SELDELIN
             try
             {
                 byte[] values = new byte[rows.Count];
+                int[] addresses = new int[rows.Count];
                 for (int i = 0; i < rows.Count; i++)
                 {
                     values[i] = Convert.ToByte(rows[i]["Hex"].ToString(), 16);
-                    if (!isSequential)
-                        msaManager.I2CWrite(Convert.ToInt32(rows[i]["Address"]), values[i]);
+                    addresses[i] = Convert.ToInt32(rows[i]["Address"]);
                 }
+                for (int i = 0; i < rows.Count && !isSequential; i++)
+                    msaManager.I2CWrite(addresses[i], values[i]);
                 if (isSequential && rows.Count > 0)
-                    msaManager.I2CSequentialWrite(Convert.ToInt32(rows[0]["Address"]), values);
+                    msaManager.I2CSequentialWrite(addresses[0], values);
             }
-            catch (FormatException)
+            catch (Exception ex) when (ex is FormatException || ex is OverflowException || ex is ArgumentException || ex is InvalidCastException)
             {
-
-            }
-            catch (OverflowException)
-            {
-
+                System.Windows.MessageBox.Show("Error: Each row needs a decimal Address and a Hex value (00 to FF)");
             }
         }
 

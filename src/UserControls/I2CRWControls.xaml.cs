@@ -121,11 +121,11 @@ namespace SELDELIN.UserControls
             }
             catch (FormatException)
             {
-
+                MessageBox.Show("Error: Page Number Required (0 to 255)");
             }
             catch (OverflowException)
             {
-
+                MessageBox.Show("Error: Page Number Required (0 to 255)");
             }
         }
 
@@ -146,11 +146,11 @@ namespace SELDELIN.UserControls
             }
             catch (FormatException)
             {
-
+                MessageBox.Show("Error: Address Required (0 to 255)");
             }
             catch (OverflowException)
             {
-
+                MessageBox.Show("Error: Address Required (0 to 255)");
             }
         }
 
@@ -181,19 +181,19 @@ namespace SELDELIN.UserControls
             }
             catch (ArgumentOutOfRangeException)
             {
-
+                MessageBox.Show("Error: Address (0 to 255) and Hex Value (00 to FF) Required");
             }
             catch (ArgumentException)
             {
-
+                MessageBox.Show("Error: Address (0 to 255) and Hex Value (00 to FF) Required");
             }
             catch (FormatException)
             {
-
+                MessageBox.Show("Error: Address (0 to 255) and Hex Value (00 to FF) Required");
             }
             catch (OverflowException)
             {
-
+                MessageBox.Show("Error: Address (0 to 255) and Hex Value (00 to FF) Required");
             }
         }
 
@@ -215,10 +215,11 @@ namespace SELDELIN.UserControls
             }
             catch (FormatException)
             {
-
+                MessageBox.Show("Error: Address Required (0 to 255)");
             }
             catch (OverflowException)
             {
+                MessageBox.Show("Error: Address Required (0 to 255)");
             }
         }
 
