@@ -9,7 +9,6 @@ namespace SELDELIN
         private byte[] ReadBuff = new byte[32];
         private byte[] CDBReadBuff = new byte[255];
         private byte[] PIReadBuff = new byte[255];
-        private byte tempValue;
         public ushort conUSBinstance;
 
         private uint image_size_val;
@@ -91,7 +90,7 @@ namespace SELDELIN
 
         public byte[] I2CRead(int registerAddress)
         {
-            if (IsConnected() && wrapper.I2C_Read(slaveAddress, (byte)(registerAddress), ReadBuff))
+            if (IsConnected() && wrapper.I2C_Read(slaveAddress, (byte)registerAddress, ReadBuff))
                 return (byte[])ReadBuff.Clone();
             else
                 return new byte[32];
@@ -100,7 +99,7 @@ namespace SELDELIN
         public byte[] I2CReadd(int registerAddress, ref byte[] ReadBfr)
         {
             ReadBfr = new byte[32];
-            if (IsConnected() && wrapper.I2C_Read(slaveAddress, (byte)(registerAddress), ReadBfr))
+            if (IsConnected() && wrapper.I2C_Read(slaveAddress, (byte)registerAddress, ReadBfr))
                 return (byte[])ReadBfr.Clone();
             else
                 return new byte[32];
@@ -108,7 +107,7 @@ namespace SELDELIN
 
         public bool I2CWrite(int registerAddress, int registerValue)
         {
-            return IsConnected() && wrapper.I2C_Write(slaveAddress, (byte)(registerAddress), (byte)(registerValue));
+            return IsConnected() && wrapper.I2C_Write(slaveAddress, (byte)registerAddress, (byte)registerValue);
         }
 
         public bool I2CSequentialWrite(int registerAddress, byte[] Value)
@@ -297,7 +296,7 @@ namespace SELDELIN
             if (IsConnected() && wrapper.Get_EPL_Pages(ref EPL_pages_val))
                 return EPL_pages_val;
             else
-                return (byte)8;
+                return 8;
         }
 
         public uint GetTWIMaxWrites()
@@ -305,7 +304,7 @@ namespace SELDELIN
             if (IsConnected() && wrapper.Get_TWI_Max_Writes(ref TWI_max_writes_val))
                 return TWI_max_writes_val;
             else
-                return (uint)8;
+                return 8;
         }
 
         public bool WriteFirmwareImageLPL(byte[] image, uint image_size, byte[] receive_status_flag)
@@ -365,7 +364,7 @@ namespace SELDELIN
             if (IsConnected() && wrapper.Get_Image_Array_Size(read_back_file_size, ref image_size_val))
                 return image_size_val;
             else
-                return (uint)8;
+                return 8;
         }
 
         public uint GetAddressOfBlockArraySize(uint read_back_file_size)
@@ -373,7 +372,7 @@ namespace SELDELIN
             if (IsConnected() && wrapper.Get_Address_Of_Block_Array_Size(read_back_file_size, ref addr_size_val))
                 return addr_size_val;
             else
-                return (uint)8;
+                return 8;
         }
 
         public uint GetStatusFlagArraySize(uint read_back_file_size)
@@ -381,7 +380,7 @@ namespace SELDELIN
             if (IsConnected() && wrapper.Get_Status_Flag_Array_Size(read_back_file_size, ref status_flag_size_val))
                 return status_flag_size_val;
             else
-                return (uint)8;
+                return 8;
         }
 
         public byte[] PMControls(byte mode, byte clear_latches)
