@@ -110,15 +110,13 @@ namespace SELDELIN
         ///Gets value of respective port from MSA.
         public int GetPort(byte port)
         {
-            int Value = 0;
-            return Value = cn.GetPort(port);
+            return cn.GetPort(port);
         }
 
         ///Gets value of respective port from MSA.
         public int GetPortExtend(byte port)
         {
-            int Value = 0;
-            return Value = cn.GetPortExtend(port);
+            return cn.GetPortExtend(port);
         }
 
         /// <summary>
@@ -512,7 +510,6 @@ namespace SELDELIN
         /// <returns></returns>
         public string hex2binary(string hexvalue)
         {
-            tempReadString = "";
             tempReadString = Convert.ToString(Convert.ToInt32(hexvalue, 16), 2);
             return tempReadString;
         }
@@ -714,10 +711,8 @@ namespace SELDELIN
 
         public UInt16 ReadXBuffer(int address, int length)
         {
-            byte temp2 = 0;
             tempReadBuff1 = cn.I2CRead(address);
-            temp2 = tempReadBuff1[1];
-            return (UInt16)((UInt16)(tempReadBuff1[0] << 8) | ((UInt16)temp2));
+            return (UInt16)((tempReadBuff1[0] << 8) | tempReadBuff1[1]);
         }
 
         public float TemperatureMeasurement(int address, int length)
@@ -932,7 +927,6 @@ namespace SELDELIN
 
         public string calc_CheckSum128_221val()
         {
-            byte[] tempBuff_1 = new byte[32];
             byte[] tempBuff_2 = new byte[32 * 3];
 
             tempInt = 0;
@@ -954,7 +948,6 @@ namespace SELDELIN
 
         public int store_CheckSum128_221val()
         {
-            byte[] tempBuff_1 = new byte[32];
             byte[] tempBuff_2 = new byte[32 * 3];
 
             tempInt = 0;
@@ -978,7 +971,6 @@ namespace SELDELIN
 
         public string calc_CheckSum130_254valPage01()
         {
-            byte[] tempBuff_1 = new byte[32];
             byte[] tempBuff_2 = new byte[32 * 4];
 
             tempInt = 0;
@@ -1000,7 +992,6 @@ namespace SELDELIN
 
         public int store_CheckSum130_254valPage01()
         {
-            byte[] tempBuff_1 = new byte[32];
             byte[] tempBuff_2 = new byte[32 * 4];
 
             tempInt = 0;
@@ -1024,7 +1015,6 @@ namespace SELDELIN
 
         public string calc_CheckSum128_254valPage02()
         {
-            byte[] tempBuff_1 = new byte[32];
             byte[] tempBuff_2 = new byte[32 * 4];
 
             tempInt = 0;
@@ -1046,7 +1036,6 @@ namespace SELDELIN
 
         public int store_CheckSum128_254valPage02()
         {
-            byte[] tempBuff_1 = new byte[32];
             byte[] tempBuff_2 = new byte[32 * 4];
 
             tempInt = 0;
@@ -1072,7 +1061,7 @@ namespace SELDELIN
         {
             I2CWrite(127, 0);//Accessing 0th page 
             tempInt = ReadAddress(128, 0);
-            Identifier moduleID = (Identifier)(byte)tempInt;
+            Identifier moduleID = (Identifier)tempInt;
             if (tempInt >= 25 && tempInt <= 127)
             {
                 moduleID = Identifier.CXP;
@@ -1093,7 +1082,7 @@ namespace SELDELIN
         {
             I2CWrite(127, 0); // Accessing 0th page 
             tempInt = ReadAddress(203, 0);//Connector type is stored in 203rd byte
-            Connector connectorID = (Connector)(byte)tempInt;
+            Connector connectorID = (Connector)tempInt;
             if ((tempInt >= 14 && tempInt <= 31) || (tempInt >= 37 && tempInt <= 127))
             {
                 connectorID = Connector.Reserved;

@@ -105,7 +105,7 @@ namespace SELDELIN.UserControls
 
         private void tbox_pageNum_GotFocus(object sender, RoutedEventArgs e)
         {
-            if (tbox_pageNum.Text.ToString() == "Please enter page number")
+            if (tbox_pageNum.Text == "Please enter page number")
             {
                 tbox_pageNum.Clear();
             }
